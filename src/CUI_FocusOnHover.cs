@@ -21,6 +21,8 @@ public class CUI_FocusOnHover : MonoBehaviour, IPointerEnterHandler {
     }
 
     void Update() {
+        Vector3 target = zoomed ? origVector + translateVector : origVector;
+        transform.position = Vector3.Lerp(transform.position, target, lerpTime * Time.deltaTime);
     }
  
     void MakeBigger() {
