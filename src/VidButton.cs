@@ -30,24 +30,17 @@ public class VidButton : MonoBehaviour {
         GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>().LoadLevel(buttonIndex);
     }
 
+    // Unrecognised strings are ignored.
     public void SetState(string stateString) {
-        switch (stateString) {
-            case "Unseen":
-                thisButtonState = ButtonState.Unseen;
-                StopCoroutine("ActiveAnim");
-                SetDefault();
-                break;
-            case "Active":
-                thisButtonState = ButtonState.Active;
-                StartCoroutine("ActiveAnim");
-                break;
-            case "Visited":
-                thisButtonState = ButtonState.Visited;
-                StopCoroutine("ActiveAnim");
-                SetDefault();
-                break;
-            default:
-                break;
+        if (!System.Enum.IsDefined(typeof(ButtonState), stateString)) {
+            return;
+        }
+        thisButtonState = (ButtonState)System.Enum.Parse(typeof(ButtonState), stateString);
+        StopCoroutine("ActiveAnim");
+        if (thisButtonState == ButtonState.Active) {
+            StartCoroutine("ActiveAnim");
+        } else {
+            SetDefault();
         }
     }
 

@@ -153,9 +153,12 @@ public class JobTests : EngineTest
 		Touch(TouchPhase.Began);
 		Touch(TouchPhase.Ended, 2);
 		Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
-		Touch(TouchPhase.Began);
-		for (int i = 0; i < 75; i++) Touch(TouchPhase.Stationary);
-		Assert.Equal("360Video VR", EngineHost.activeScene);
+		for (int hold = 0; hold < 2; hold++) {
+			Touch(TouchPhase.Began);
+			for (int i = 0; i < 75; i++) Touch(TouchPhase.Stationary);
+			Assert.Equal("360Video VR", EngineHost.activeScene);
+			if (hold == 0) Touch(TouchPhase.Ended);
+		}
 		for (int i = 0; i < 30 && EngineHost.activeScene == "360Video VR"; i++) Touch(TouchPhase.Stationary);
 		Assert.Equal("04 Menu VR", EngineHost.activeScene);
 	}
