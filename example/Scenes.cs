@@ -34,12 +34,14 @@ public static class Scenes
 	public static void Splash(bool withLoader) {
 		MediaPlayerCtrl splash = Add<MediaPlayerCtrl>("Splash video");
 		splash.m_strFileName = Path.Combine(MediaFolder(), "splash.mp4");
-		splash.gameObject.AddComponent<MediaPlayerControlSplash>().SplashScreenTexture = Add<RawImage>("Splash texture");
-		splash.GetComponent<MediaPlayerControlSplash>().SplashScreenTexture.color = new Color(1, 1, 1, 0);
+		RawImage texture = Add<RawImage>("Splash texture");
+		texture.color = new Color(1, 1, 1, 0);
+		splash.gameObject.AddComponent<MediaPlayerControlSplash>().SplashScreenTexture = texture;
 		AutoLoadScene autoLoad = Add<LevelManager>("Scene loader").gameObject.AddComponent<AutoLoadScene>();
 		autoLoad.sceneName = "01 Start";
-		autoLoad.GetComponent<FadingScreenMask>().screenMask = Add<CanvasGroup>("Screen mask");
-		autoLoad.GetComponent<FadingScreenMask>().screenMask.alpha = 0;
+		CanvasGroup mask = Add<CanvasGroup>("Screen mask");
+		mask.alpha = 0;
+		autoLoad.GetComponent<FadingScreenMask>().screenMask = mask;
 		if (withLoader) {
 			autoLoad.fileLoadCanvas = new GameObject("File load canvas");
 			autoLoad.assetLoader = Add<LoadObb>("Asset loader");
