@@ -92,7 +92,7 @@ public static class Scenes
 
 	public static void Video() {
 		Add<GlobalVars>("GlobalVars");
-		MediaPlayerCtrl player = Add<LyingDown>("Video sphere").gameObject.AddComponent<MediaPlayerCtrl>();
+		MediaPlayerCtrl player = Add<MediaPlayerCtrl>("Video sphere");
 		player.gameObject.AddComponent<AudioSource>();
 		MediaPlayerControl control = Add<LevelManager>("Video controls").gameObject.AddComponent<MediaPlayerControl>();
 		control.mediaPlayer = player;
@@ -106,6 +106,8 @@ public static class Scenes
 		control.errorCanvas.alpha = 0;
 		ErrorPanelButton errorButton = Add<ErrorPanelButton>("Error button", control.errorCanvas.transform);
 		errorButton.gameObject.AddComponent<Button>().onClick.AddListener(errorButton.errorButtonClick);
+		// Added last, so its Start runs after the controls' Start: Unity fixes no order.
+		player.gameObject.AddComponent<LyingDown>();
 	}
 
 	public static CanvasGroup LoadingCanvas() {

@@ -95,6 +95,7 @@ public class GameController : MonoBehaviour {
             // On wrap, the stored states are emptied. LoadLevel then saves the fresh states
             // straight after this.
             GlobalVars.playingIndex = 0;
+            currentActiveButtonIndex = 0;
 
             PlayerPrefsManager.SetActiveButton(0);
 

@@ -109,6 +109,7 @@ public class GameControllerVR : MonoBehaviour {
             // if we've just reset then don't set active on first
             resetting = true;
             GlobalVars.DoAppReset();
+            currentActiveButtonIndex = 0;
 
             foreach (VidButtonVR b in videoButtons) {
                 b.SetState("Unseen");

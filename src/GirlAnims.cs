@@ -115,14 +115,12 @@ public class GirlAnims : MonoBehaviour
 			StopCoroutine(animRunning);
 			animRunning = string.Empty;
 		}
-		// animRunning ends up holding the last entry's name whatever index matched, so a later
-		// StopCoroutine(animRunning) may target another sequence. An index with no entry starts
-		// nothing.
+		// An index with no entry starts nothing.
 		foreach (KeyValuePair<int, string> coroutine in AnimCoroutines)
 		{
-			animRunning = coroutine.Value;
 			if (coroutine.Key == index)
 			{
+				animRunning = coroutine.Value;
 				// Each fresh start plays audio again; only the self-restart after repeatDelay runs
 				// silent.
 				doneRepeat = false;
@@ -180,7 +178,7 @@ public class GirlAnims : MonoBehaviour
 			yield return new WaitForSeconds(1f);
 			StopTalk();
 			StartCoroutine("FadeOut", speechBubbles[currentBubble - 1]);
-			yield return new WaitForSeconds(GetAudioLength(currentBubble - 1));
+			yield return new WaitForSeconds(GetAudioLength(currentBubble));
 			StartCoroutine("FadeOut", speechBubbles[currentBubble]);
 		} else
 		{

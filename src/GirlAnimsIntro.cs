@@ -37,6 +37,7 @@ public class GirlAnimsIntro : MonoBehaviour
 	public BoxCollider girlCollider;
 	public UnityEngine.UI.Image imageToAnimate;
 	public GameObject[] buttonsToAppear;
+	Material wipeMaterial;
 
 	void Awake()
 	{
@@ -111,9 +112,9 @@ public class GirlAnimsIntro : MonoBehaviour
 		}
 		foreach (KeyValuePair<int, string> coroutine in AnimCoroutines)
 		{
-			animRunning = coroutine.Value;
 			if (coroutine.Key == index)
 			{
+				animRunning = coroutine.Value;
 				doneRepeat = false;
                 StartCoroutine(animRunning);
 			}
@@ -329,7 +330,7 @@ public class GirlAnimsIntro : MonoBehaviour
         yield return new WaitForSeconds(1f);
         StopTalk();
         StartCoroutine("FadeOut", speechBubbles[currentBubble - 1]);
-        yield return new WaitForSeconds(GetAudioLength(currentBubble - 1));
+        yield return new WaitForSeconds(GetAudioLength(currentBubble));
         StartCoroutine("FadeOut", speechBubbles[currentBubble]);
 
         animRunning = string.Empty;
@@ -449,6 +450,7 @@ public class GirlAnimsIntro : MonoBehaviour
 	{
 		float wipePerc = 0.274f;
         Material mat = Instantiate(imageToAnimate.material);
+        wipeMaterial = mat;
 		while(wipePerc < 0.464f)
 		{
             mat.SetFloat("_PercentSelected", wipePerc);
@@ -461,6 +463,12 @@ public class GirlAnimsIntro : MonoBehaviour
         //Start the second set
         ActivateButton(buttonsToAppear[1]);
         PlayAnim(4);
+	}
+
+	// The wipe's material copy goes with this object.
+	void OnDestroy()
+	{
+		Destroy(wipeMaterial);
 	}
 
     #endregion
