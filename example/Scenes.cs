@@ -106,7 +106,7 @@ public static class Scenes
 		control.errorCanvas.alpha = 0;
 		ErrorPanelButton errorButton = Add<ErrorPanelButton>("Error button", control.errorCanvas.transform);
 		errorButton.gameObject.AddComponent<Button>().onClick.AddListener(errorButton.errorButtonClick);
-		// Added last, so its Start runs after the controls' Start: Unity fixes no order.
+		// Added last: Unity fixes no order among a scene's components, and the controls must not rely on it.
 		player.gameObject.AddComponent<LyingDown>();
 	}
 
