@@ -44,8 +44,8 @@ public class IntroButtonVR : MonoBehaviour {
 
     void Start()
     {
-        GameObject GameController = GameObject.FindGameObjectWithTag("GameController");
-        gameControllerScriptVR = GameController.GetComponent<GameControllerVRIntro>();
+        GameObject gameControllerVR = GameObject.FindGameObjectWithTag("GameController");
+        gameControllerScriptVR = gameControllerVR.GetComponent<GameControllerVRIntro>();
         myCollider = GetComponent<BoxCollider>();
         myRenderer = GetComponent<Renderer>();
         // The state is set before SetDefault, and SetDefault does not stop the pulse coroutine.
@@ -65,7 +65,7 @@ public class IntroButtonVR : MonoBehaviour {
             lookTimer += Time.deltaTime;
             // This rises from 0 to 1 over timerDuration. For example, 1 second into a 2-second
             // timer gives 0.5.
-            myRenderer.material.SetFloat("_PercentSelected", (1 * lookTimer / timerDuration));
+            myRenderer.material.SetFloat("_PercentSelected", lookTimer / timerDuration);
 
             if (lookTimer > timerDuration)
             {
@@ -169,7 +169,7 @@ public class IntroButtonVR : MonoBehaviour {
         if (this.myRenderer == null) {
             myRenderer = GetComponent<Renderer>();
         }
-        myRenderer.material.SetFloat("_colourSwitch", (1.0f));
+        myRenderer.material.SetFloat("_colourSwitch", 1.0f);
         myRenderer.material.SetFloat("_OuterWidth", 0.164f);
         myRenderer.material.SetFloat("_InnerCircle", 0.562f);
     }
@@ -182,7 +182,7 @@ public class IntroButtonVR : MonoBehaviour {
         }
         myRenderer.material.SetFloat("_PercentSelected", 1);
         myRenderer.material.SetColor("_mainColour", buttonColours[buttonIndex]);
-        myRenderer.material.SetFloat("_colourSwitch", (0.0f));
+        myRenderer.material.SetFloat("_colourSwitch", 0.0f);
         // Visited buttons get the default look and then the visited look again, so the visited
         // look survives the per-frame reset in Update.
         if (thisButtonState == ButtonState.Visited)
