@@ -53,7 +53,7 @@ public class MediaPlayerControl : MonoBehaviour {
         // rotation. A title not listed keeps the prior rotation.
         if (titleText.text == "Arriving at the department")
         {
-            mediaPlayer.gameObject.transform.eulerAngles = new Vector3(3.67f, 308.65f, 348.40f); ;
+            mediaPlayer.gameObject.transform.eulerAngles = new Vector3(3.67f, 308.65f, 348.40f);
         }
         else if (titleText.text == "Entering The Scan Room")
         {
