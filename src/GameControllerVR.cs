@@ -36,9 +36,9 @@ public class GameControllerVR : MonoBehaviour {
     /// enabled and scaled one frame later.
     /// </summary>
     IEnumerator SwitchToVR() {
-        string[] DaydreamDevices = new string[]{ "daydream", "cardboard"};
+        string[] vrDevices = new string[]{ "daydream", "cardboard"};
 
-        XRSettings.LoadDeviceByName(DaydreamDevices);
+        XRSettings.LoadDeviceByName(vrDevices);
         yield return null;
         XRSettings.enabled = true;
         XRSettings.eyeTextureResolutionScale = GlobalVars.vrRenderScale;

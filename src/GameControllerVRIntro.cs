@@ -29,8 +29,8 @@ public class GameControllerVRIntro : MonoBehaviour
 	/// loaded device is in place before XR is switched on.
 	/// </summary>
 	IEnumerator SwitchToVR(){
-		string[] DaydreamDevices = new string[]  { "daydream",  "cardboard" };
-		XRSettings.LoadDeviceByName(DaydreamDevices);
+		string[] vrDevices = new string[]  { "daydream",  "cardboard" };
+		XRSettings.LoadDeviceByName(vrDevices);
 
 		yield return null;
 
