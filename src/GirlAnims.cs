@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Guide character for the splash scene: plays numbered dialog sequences, each a coroutine that
+/// Guide character for the phone and VR menus: plays numbered dialog sequences, each a coroutine that
 /// fades bubbles, plays clips and then repeats itself without audio.
 /// </summary>
 public class GirlAnims : MonoBehaviour
@@ -167,8 +167,8 @@ public class GirlAnims : MonoBehaviour
 			StartTalk(currentBubble);
 			yield return new WaitForSeconds(GetAudioLength(currentBubble));
 			characterAnimator.SetTrigger("talkHello");
-			// Bubble 9 fades in only 1 s after bubble 8's clip has finished, and bubble 8 fades
-			// out after that. Both bubbles use the same alpha fade.
+			// Bubble 9 fades in once bubble 8's clip has finished, and bubble 8's fade-out follows
+			// 1 s later. Both bubbles use the same alpha fade.
 			currentBubble++;
 			StartCoroutine("FadeIn", speechBubbles[currentBubble]);
 			if (!doneRepeat)
