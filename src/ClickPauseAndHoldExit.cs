@@ -97,7 +97,7 @@ public class ClickPauseAndHoldExit : MonoBehaviour {
             }
 
             // Once a touch has been held over tapHoldTimeShowUI (1 s), the exit timer starts, and
-            // it restarts every frame while held.
+            // StartTimer is called again every frame while held.
             if (tapTime > tapHoldTimeShowUI) {
                 timerScript.StartTimer();
                 timerRunning = true;
